@@ -60,16 +60,16 @@ namespace JalreTor.EtextReader
             {
                 string path = GetSaveFilePath();
 
-                System.IO.Stream output =
-                    System.IO.File.Open(path, System.IO.FileMode.Create);
+                using (System.IO.Stream output =
+                    System.IO.File.Open(path, System.IO.FileMode.Create))
+                {
+                    System.Runtime.Serialization.Formatters.Binary.BinaryFormatter formatter =
+                        new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
 
-                System.Runtime.Serialization.Formatters.Binary.BinaryFormatter formatter =
-                    new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
-
-                // This writes the shared instance rather than this object, so changes made to a
-                // separately constructed AppState are never saved.
-                formatter.Serialize(output, _instance);
-                output.Close();
+                    // This writes the shared instance rather than this object, so changes made to a
+                    // separately constructed AppState are never saved.
+                    formatter.Serialize(output, _instance);
+                }
             }
             catch (System.Exception e)
             {
@@ -87,17 +87,17 @@ namespace JalreTor.EtextReader
             {
                 string path = GetSaveFilePath();
 
-                System.IO.Stream input =
-                    System.IO.File.Open(path, System.IO.FileMode.Open);
+                using (System.IO.Stream input =
+                    System.IO.File.Open(path, System.IO.FileMode.Open))
+                {
+                    System.Runtime.Serialization.Formatters.Binary.BinaryFormatter formatter =
+                        new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+                    formatter.Binder = new SaveFileBinder();
 
-                System.Runtime.Serialization.Formatters.Binary.BinaryFormatter formatter =
-                    new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
-                formatter.Binder = new SaveFileBinder();
-
-                // This replaces the shared instance, not this object, so references taken from
-                // GetInstance before the call still see the old state.
-                _instance = (AppState)formatter.Deserialize(input);
-                input.Close();
+                    // This replaces the shared instance, not this object, so references taken from
+                    // GetInstance before the call still see the old state.
+                    _instance = (AppState)formatter.Deserialize(input);
+                }
             }
             catch (System.Exception e)
             {
