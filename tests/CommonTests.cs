@@ -72,6 +72,7 @@ namespace JalreTor.Tests
         {
             _speech.Say(string.Join(" ", new string[100]).Replace(" ", "word "));
             _speech.SayPurge("Stop");
+            Thread.Sleep(1000);
             Assert.True(_speech.IsDone());
             Assert.Contains("Stop", _spoken.ToString());
         }

@@ -21,7 +21,7 @@ namespace JalreTor.Common
         private SpeechUtil()
         {
             _spflags = SpeechVoiceSpeakFlags.SVSFlagsAsync;
-            _spflagsPurge = SpeechVoiceSpeakFlags.SVSFPurgeBeforeSpeak;
+            _spflagsPurge = SpeechVoiceSpeakFlags.SVSFPurgeBeforeSpeak | SpeechVoiceSpeakFlags.SVSFlagsAsync;
             _voice = new SpVoiceClass();
         }
 
