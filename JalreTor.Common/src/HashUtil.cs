@@ -7,17 +7,15 @@ namespace JalreTor.Common
     {
         public static void IncHashValue(Hashtable ht, string key, int add){
             try{
-                int iValue = 0;
                 if (ht.ContainsKey(key))
                 {                   
-                    iValue = (int)ht[key] + add;
-                    ht[key] = iValue;
+                    ht[key] = (int)ht[key] + add;
                 }
                 else{
                     ht[key] = add;
                 }
-            } catch (Exception sE){
-                Console.WriteLine(sE);
+            } catch (Exception e){
+                Console.WriteLine(e);
             }
         }
     }

@@ -65,9 +65,7 @@ namespace JalreTor.Common
         }
         public bool IsDone()
         {
-            ISpeechVoiceStatus stutas = _voice.Status;
-            SpeechRunState sre = stutas.RunningState;
-            return (sre == SpeechRunState.SRSEDone);            
+            return _voice.Status.RunningState == SpeechRunState.SRSEDone;
         }
 
         public void SayPurge(string msg)
